@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no state beyond the base module data.
+/// </summary>
+public class DetectionModuleData : ModuleData {
+
+	public DetectionModuleData(int parent, Module template) : base (parent, template) {}
+
+	public override void deployUnit (int storedUnitID) {
+		Debug.LogError("This module cannot deploy units");
+	}
+}
