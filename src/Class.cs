@@ -16,6 +16,7 @@ public class Class {
 	private List<Module> modules;
 	private List<Class> missilesAutoDef;
 	private List<Loadout> loadouts;
+	private List<ModuleUI> modulesUI;
 	
 	public Class(JObject json, ClassType type) {
 		this.type = type;
@@ -59,6 +60,15 @@ public class Class {
 				loadouts.Add(l);
 			}
 		}
+		
+		// Where each module's widget sits on the module grid; absent for most classes.
+		modulesUI = new List<ModuleUI>();
+		if (json.TryGetValue("modulesUI", out found)) {
+			foreach (JToken uiObject in (JArray)json["modulesUI"]) {
+				JObject jUI = (JObject)uiObject;
+				modulesUI.Add(new ModuleUI((string)jUI["name"], (float)jUI["x"], (float)jUI["y"], (float)jUI["width"], (float)jUI["height"], (int)jUI["tab"]));
+			}
+		}
 	}
 
 	public string getName() {
@@ -82,7 +92,7 @@ public class Class {
 	}
 	
 	public List<ModuleUI> getModulesUI() {
-		return null;
+		return modulesUI;
 	}
 	
 	public ClassType getClassType() {

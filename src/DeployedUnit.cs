@@ -767,9 +767,9 @@ public class DeployedUnit : Unit
         newVisibility = new Dictionary<Country, Visibility>();
 
         foreach(Country country in GameController.getCountries()) {
-            // Allies always see the unit. Everyone else starts with Invisible until detection
-            // raises it.
-            if (owner.getRelation(country) == Relation.Ally) {
+            // The owner and its allies always see the unit. Everyone else starts with Invisible
+            // until detection raises it.
+            if (owner == country || owner.getRelation(country) == Relation.Ally) {
                 newVisibility.Add(country, Visibility.Visible);
             } else {
                 newVisibility.Add(country, Visibility.Invisible);

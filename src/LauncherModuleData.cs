@@ -2,7 +2,6 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Triangle;
 
 public class LauncherModuleData : ModuleData {
 

@@ -45,5 +45,13 @@ public abstract class ModuleGrid {
 	}
 	
 	private static void updateModuleArleighMk_41(DeployedUnit selectedUnit, GameObject moduleUIElement) {
+		// Coloured from the health left, as the module panels are.
+		foreach (Tuple<Module, ModuleData> pair in selectedUnit.getModules()) {
+			if (pair._1.getUniqueName() == "ArleighMk-41") {
+				Color color = Util.getColorFromValue(pair._2.getHealth() / pair._1.getHealth());
+				color.a = 0.5f;
+				moduleUIElement.GetComponent<UnityEngine.UI.Image>().color = color;
+			}
+		}
 	}
 }

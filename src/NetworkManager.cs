@@ -33,7 +33,7 @@ public abstract class NetworkManager
 		HostTopology topology = new HostTopology(config, 64);
 		hostID = NetworkTransport.AddHost(topology, 49611);
 		byte error;
-		masterServerID = NetworkTransport.Connect (hostID, "203.0.113.10", 49610, 0, out error);
+		masterServerID = NetworkTransport.Connect (hostID, Environment.GetEnvironmentVariable ("MASTER_SERVER_IP") ?? "203.0.113.10", 49610, 0, out error);
 	}
 
 	/**

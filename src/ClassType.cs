@@ -1,0 +1,7 @@
+public enum ClassType {
+	Missile,
+	Ship,
+	Helicopter,
+	Land,
+	SAM
+}

@@ -1,0 +1,5 @@
+public enum Constraint {
+	Air,
+	Sea,
+	Land
+}

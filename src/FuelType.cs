@@ -1,0 +1,5 @@
+public enum FuelType {
+	Diesel,
+	Kerosene,
+	Solid
+}

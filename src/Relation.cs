@@ -1,0 +1,7 @@
+public enum Relation {
+	Player,
+	Ally,
+	Ennemy,
+	Unknown,
+	Multiple
+}

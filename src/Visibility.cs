@@ -1,0 +1,5 @@
+public enum Visibility {
+	Visible,
+	Unknown,
+	Invisible
+}
