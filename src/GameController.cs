@@ -404,6 +404,11 @@ public class GameController : MonoBehaviour {
 		foreach (DeployedUnit remove in destroyedUnits) {
 			units.Remove(remove);
 			remove.destroy();
+			// A unit that was not stored again leaves the game with its module data, so clients that
+			// join later are not sent data of a unit they will never have.
+			if (storedFromID(remove.getID()) == null) {
+				foreach (Tuple<Module, ModuleData> pair in remove.getModules()) removeModuleData(pair._2);
+			}
 			if (selectedUnits.Contains(remove)) {
 				selectedUnits.Remove(remove);
 				updateAfterSelectionChange();

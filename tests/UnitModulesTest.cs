@@ -109,5 +109,6 @@ public class UnitModulesTest {
 		ship.addDamage(5 * 2);
 		Game.runUntil(() => false, 2);
 		Assert.DoesNotContain(ship, GameController.getDeployedUnits());
+		foreach (ModuleData data in GameController.getModuleDatas()) Assert.NotEqual(ship.getID(), data.getParent());
 	}
 }
