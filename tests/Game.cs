@@ -55,6 +55,7 @@ public static class Game {
 		Environment.CurrentDirectory = repositoryRoot();
 		Player player = new Player();
 		player.execute("wait 2");
+		if (role == "client") runUntil(NetworkManager.isConnectedToMasterServer, 500, true);
 		player.execute(role);
 		player.execute("wait 2");
 		return player;
@@ -76,11 +77,13 @@ public static class Game {
 	}
 
 	/// <summary>
-	/// Runs frames until the condition holds, at most the given number.
+	/// Runs frames until the condition holds, at most the given number; in real time, as the Player
+	/// does, when the condition waits for the network.
 	/// </summary>
-	public static bool runUntil(Func<bool> condition, int frames) {
+	public static bool runUntil(Func<bool> condition, int frames, bool realTime = false) {
 		for (int i = 0; i < frames && !condition(); i++) {
 			Engine.RunFrame();
+			if (realTime) System.Threading.Thread.Sleep(20);
 		}
 		return condition();
 	}

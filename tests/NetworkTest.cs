@@ -31,12 +31,12 @@ public class NetworkTest {
 			while (!(line = master.StandardOutput.ReadLine()).Contains("is a server")) {}
 			Console.SetOut(log);
 			Player client = Game.start("client");
-			Assert.True(Game.runUntil(() => GameObject.Find("ServerInfo(Clone)") != null, 500));
+			Assert.True(Game.runUntil(() => GameObject.Find("ServerInfo(Clone)") != null, 500, true));
 			Transform row = GameObject.Find("ServerInfo(Clone)").transform;
-			Assert.Equal("127.0.0.1:" + row.FindChild("Port").GetComponent<Text>().text, line.Split(' ')[2]);
+			Assert.Equal(row.FindChild("IP").GetComponent<Text>().text + ":" + row.FindChild("Port").GetComponent<Text>().text, line.Split(' ')[2]);
 
 			client.execute("connect 0 0");
-			Assert.True(Game.runUntil(() => GameController.getDeployedUnits() != null && GameController.getStoredUnits().Count == 52 && log.ToString().Contains("New module data health"), 3000));
+			Assert.True(Game.runUntil(() => GameController.getDeployedUnits() != null && GameController.getStoredUnits().Count == 52 && log.ToString().Contains("New module data health"), 3000, true));
 			Assert.Equal(3, GameController.getDeployedUnits().Count);
 			foreach (Unit unit in GameController.getStoredUnits().ToArray()) {
 				foreach (Tuple<Module, ModuleData> pair in unit.getModules()) Assert.NotNull(pair._2);
@@ -46,7 +46,7 @@ public class NetworkTest {
 			}
 
 			Requests.unitOrder(Game.unit("Arleigh Burke"), "set speed 7");
-			Assert.True(Game.runUntil(() => log.ToString().Contains("Log message : New speed set !"), 500));
+			Assert.True(Game.runUntil(() => log.ToString().Contains("Log message : New speed set !"), 500, true));
 		} finally {
 			Console.SetOut(console);
 			master.Kill();

@@ -48,7 +48,9 @@ public class UnitModulesTest {
 		Requests.changeTarget(chopper, ship);
 		Assert.Equal("We will land ASAP Sir !", Decoder.decode(chopper, "land"));
 		Assert.True(Game.runUntil(() => Game.unit("Chopper") == null, 2000));
-		Assert.Equal(1, GameController.storedFromID(chopper.getID()).getStore() == null ? 0 : ((LauncherModuleData)GameController.storedFromID(chopper.getID()).getStore()).getNumberReadyToLaunch(chopperClass));
+		ModuleData hangar = GameController.storedFromID(chopper.getID()).getStore();
+		Assert.Equal(ship.getID(), hangar.getParent());
+		Assert.Equal(1, ((LauncherModuleData)hangar).getNumberReadyToLaunch(chopperClass));
 	}
 
 	[Fact]

@@ -246,6 +246,7 @@ public class Player {
 	public string show() {
 		StringBuilder screen = new StringBuilder();
 		if (gameController == null) return "no game\n";
+		// The unit a sprite stands for is read from its behaviour's field, as Unity's inspector does.
 		FieldInfo unitField = typeof(UnitBehavior).GetField("unit", BindingFlags.Instance | BindingFlags.NonPublic);
 		foreach (UnitBehavior behavior in UnityEngine.Object.FindObjectsOfType<UnitBehavior>(true)) {
 			DeployedUnit unit = (DeployedUnit)unitField.GetValue(behavior);

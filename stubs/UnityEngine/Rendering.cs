@@ -84,9 +84,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public struct RaycastHit {
-		public Collider collider;
-	}
+	public struct RaycastHit {}
 
 	public static class Physics {
 		/// <summary>
@@ -95,10 +93,7 @@ namespace UnityEngine {
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) {
 			hit = new RaycastHit();
 			foreach (Collider collider in Object.FindObjectsOfType<Collider>(false)) {
-				if ((layerMask & (1 << collider.gameObject.layer)) != 0 && collider.Contains(ray.origin)) {
-					hit.collider = collider;
-					return true;
-				}
+				if ((layerMask & (1 << collider.gameObject.layer)) != 0 && collider.Contains(ray.origin)) return true;
 			}
 			return false;
 		}
