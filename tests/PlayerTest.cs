@@ -11,7 +11,9 @@ public class PlayerTest {
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<UnitBehavior>(false).Length);
 		foreach (UnitBehavior unit in UnityEngine.Object.FindObjectsOfType<UnitBehavior>(false)) {
 			Assert.NotNull(unit.GetComponentsInChildren<SpriteRenderer>()[0].sprite);
-			Assert.Equal(2, unit.GetComponentsInChildren<LineRenderer>()[0].numPositions);
+			LineRenderer direction = unit.GetComponentsInChildren<LineRenderer>()[0];
+			Assert.Equal(2, direction.numPositions);
+			Assert.Equal(unit.transform.position.y, direction.GetPosition(0).y);
 		}
 		Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(player.show(), "sprite shown").Count);
 

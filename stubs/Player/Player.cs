@@ -54,10 +54,6 @@ public class Player {
 		SceneManager.LoadScene("Menu", LoadSceneMode.Single);
 	}
 
-	public GameController getGameController() {
-		return gameController;
-	}
-
 	// SCENES
 
 	private void buildMenu() {
