@@ -9,11 +9,6 @@ namespace UnityEngine {
 	public class Object {
 		public string name;
 
-		public static T Instantiate<T>(T original) where T : Object {
-			GameObject copy = Engine.Copy(GameObjectOf(original), null);
-			return Counterpart(original, copy);
-		}
-
 		public static T Instantiate<T>(T original, Transform parent) where T : Object {
 			GameObject copy = Engine.Copy(GameObjectOf(original), parent);
 			return Counterpart(original, copy);
