@@ -1022,6 +1022,11 @@ public class GameController : MonoBehaviour {
 		foreach (Transform child in modulesContent.transform) {
 			remove.Add(child.gameObject);
 		}
+		foreach (GameObject panel in ModuleGrid.modulesPanels) {
+			foreach (Transform child in panel.transform) {
+				remove.Add(child.gameObject);
+			}
+		}
 		foreach (GameObject child in remove) {
 			Destroy(child);
 		}
@@ -1030,6 +1035,7 @@ public class GameController : MonoBehaviour {
 			GameObject go = Instantiate(modulePanel, modulesContent.transform) as GameObject;
 			go.GetComponent<ModuleBehavior>().setModule(pair);
 		}
+		ModuleGrid.constructModules(infoSelectedUnit.getClass());
 	}
 
 	public static void updateModulesInfo() {
@@ -1061,6 +1067,7 @@ public class GameController : MonoBehaviour {
 
 			child.FindChild("Power").gameObject.SetActive(pair._1.canBeDisabled() && !pair._2.isDestroyed());
 		}
+		ModuleGrid.updateModules(infoSelectedUnit);
 	}
 
 	//Only called on client

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class DataTest {
@@ -34,24 +33,15 @@ public class DataTest {
 	[Fact]
 	public void moduleWidgetIsPlacedOnTheGridAndColouredByHealth() {
 		if (Game.isolate(this)) return;
-		Game.start("server");
-		GameObject templates = new GameObject("ModulesUI");
-		new GameObject("ArleighMk-41", typeof(RectTransform), typeof(Image)).transform.parent = templates.transform;
-		GameObject panel = new GameObject("Tab", typeof(RectTransform));
-		panel.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 300);
-		ModuleGrid.modulesUI = templates;
-		ModuleGrid.modulesPanels = new GameObject[] { panel };
-		DeployedUnit ship = Game.unit("Arleigh Burke");
+		Player player = Game.start("server");
+		player.execute("select 490000 -190000 510000 -210000");
+		Assert.Contains("grid ArleighMk-41 at (80, 90) size (160, 60) colour (0.00, 1.00, 0.00, 0.50)", player.show());
 
-		ModuleGrid.constructModules(ship.getClass());
-		RectTransform widget = panel.transform.FindChild("ArleighMk-41").GetComponent<RectTransform>();
-		Assert.Equal(new Vector3(80, 90, 0), widget.localPosition);
-		Assert.Equal(160, widget.sizeDelta.x);
-		Assert.Equal(60, widget.sizeDelta.y);
+		Game.unit("Arleigh Burke").addDamage(6 * 50);
+		player.execute("wait 1");
+		Assert.Contains("grid ArleighMk-41 at (80, 90) size (160, 60) colour (0.50, 0.50, 0.00, 0.50)", player.show());
 
-		ship.addDamage(6 * 50);
-		ModuleGrid.updateModules(ship);
-		Color color = widget.GetComponent<Image>().color;
-		Assert.Equal(new float[] { 0.5f, 0.5f, 0, 0.5f }, new float[] { color.r, color.g, color.b, color.a });
+		player.execute("select 490000 -790000 510000 -810000");
+		Assert.DoesNotContain("grid ", player.show());
 	}
 }

@@ -116,6 +116,13 @@ public class Player {
 		GameObject infoContent = child(infoAndModules, "InfoSelectedUnit");
 		child(infoContent, "SpeedText", typeof(Text));
 		child(infoContent, "AltitudeText", typeof(Text));
+		GameObject modulesUI = new GameObject("ModulesUI", typeof(RectTransform));
+		child(modulesUI, "ArleighMk-41", typeof(Image));
+		Engine.MakePrefab(modulesUI);
+		GameObject modulesTab = child(unitInfoPanel, "ModulesTab");
+		modulesTab.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 300);
+		ModuleGrid.modulesUI = modulesUI;
+		ModuleGrid.modulesPanels = new GameObject[] { modulesTab };
 		GameObject pauseText = child(canvas, "PauseText", typeof(Text));
 		pauseText.SetActive(false);
 		GameObject gameSpeedText = child(canvas, "GameSpeedText", typeof(Text));
@@ -237,7 +244,7 @@ public class Player {
 
 	/// <summary>
 	/// What the screen shows: the units, the selected-unit toggles, the info texts, the module
-	/// panels and the game speed and pause texts.
+	/// panels, the module grid's widgets and the game speed and pause texts.
 	/// </summary>
 	public string show() {
 		StringBuilder screen = new StringBuilder();
@@ -268,6 +275,12 @@ public class Player {
 					+ flag(image, "Destroyed") + flag(image, "Firing") + flag(image, "Disabled")
 					+ (image.FindChild("Important").gameObject.activeSelf ? " " + image.FindChild("Important/Text").GetComponent<Text>().text : "")
 					+ (row.FindChild("Power").gameObject.activeSelf ? " Power" : ""));
+			}
+			foreach (GameObject panel in ModuleGrid.modulesPanels) {
+				foreach (Transform widget in panel.transform) {
+					RectTransform rect = widget.GetComponent<RectTransform>();
+					screen.AppendLine("grid " + widget.gameObject.name + " at (" + (int)rect.localPosition.x + ", " + (int)rect.localPosition.y + ") size (" + (int)rect.sizeDelta.x + ", " + (int)rect.sizeDelta.y + ") colour " + widget.GetComponent<Image>().color);
+				}
 			}
 		}
 		Vector3 centre = Converter.gameCooToMeters(new GameVertex(Camera.main.transform.position)).getVector();
