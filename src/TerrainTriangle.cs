@@ -27,10 +27,6 @@ public class TerrainTriangle {
 		return segments;
 	}
 
-	public Vertex getCenter() {
-		return (vertices[0] + vertices[1] + vertices[2]) / 3;
-	}
-
 	/// <summary>
 	/// Inside or on an edge: the point is on the same side of the three edges.
 	/// </summary>
