@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public abstract class Decoder
 {
@@ -203,11 +204,10 @@ public abstract class Decoder
         {
             return "Invalid set speed command";
         }
-        // float.Parse throws on non-numeric text or an empty token and uses the current culture's
-        // decimal separator.
-        float s = float.Parse(array[2]);
-        // Both bounds are inclusive.
-        if (s >= unit.getMinSpeed() && s <= unit.getMaxSpeed())
+        // Text that is not a number, in the invariant culture, is an invalid speed. Both bounds are
+        // inclusive.
+        float s;
+        if (float.TryParse(array[2], NumberStyles.Float, CultureInfo.InvariantCulture, out s) && s >= unit.getMinSpeed() && s <= unit.getMaxSpeed())
         {
             Requests.setTargetSpeed(unit, s);
             return "New speed set !";
@@ -221,8 +221,8 @@ public abstract class Decoder
         {
             return "Invalid set altitude command";
         }
-        float s = float.Parse(array[2]);
-        if (s >= unit.getMinAltitude() && s <= unit.getMaxAltitude())
+        float s;
+        if (float.TryParse(array[2], NumberStyles.Float, CultureInfo.InvariantCulture, out s) && s >= unit.getMinAltitude() && s <= unit.getMaxAltitude())
         {
             Requests.setAltitude(unit, s);
             return "New altitude set !";

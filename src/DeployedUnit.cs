@@ -268,7 +268,7 @@ public class DeployedUnit : Unit
         this.target = target;
 
         // Cannot move if the object we are moving towards doesn't exist
-        if(isLanding) {
+        if(isLanding && target == null) {
             stop();
         }
     }

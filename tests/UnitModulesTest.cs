@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 public class UnitModulesTest {
@@ -47,6 +48,7 @@ public class UnitModulesTest {
 
 		Requests.changeTarget(chopper, ship);
 		Assert.Equal("We will land ASAP Sir !", Decoder.decode(chopper, "land"));
+		Requests.changeTarget(chopper, ship);
 		Assert.True(Game.runUntil(() => Game.unit("Chopper") == null, 2000));
 		ModuleData hangar = GameController.storedFromID(chopper.getID()).getStore();
 		Assert.Equal(ship.getID(), hangar.getParent());
@@ -60,9 +62,18 @@ public class UnitModulesTest {
 		DeployedUnit ship = Game.unit("Arleigh Burke");
 
 		Assert.Equal("The new speed is invalid", Decoder.decode(ship, "set speed 21"));
+		Assert.Equal("The new speed is invalid", Decoder.decode(ship, "set speed fast"));
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			Assert.Equal("New speed set !", Decoder.decode(ship, "set speed 7.5"));
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Equal("New speed set !", Decoder.decode(ship, "set speed 20"));
 		Assert.True(Game.runUntil(() => ship.getcurrentSpeed() == 20, 3000));
 		Assert.Equal("The new altitude is invalid", Decoder.decode(ship, "set altitude 100"));
+		Assert.Equal("The new altitude is invalid", Decoder.decode(ship, "set altitude high"));
 		Assert.Equal("New altitude set !", Decoder.decode(ship, "set altitude 0"));
 		Assert.Equal(0, ship.getPath().getNextWaypoint().getVertex().z());
 	}
