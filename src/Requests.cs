@@ -149,6 +149,10 @@ public abstract class Requests {
 				// Assumes the old path has at least one end waypoint.
 				Vertex newDestination = endWaypoints[0].getVertex();
 				newPath = PathFinding.findPath(unit, newDestination);
+				if (newPath == null) {
+					NetworkManager.addToLog(unit.getID(), "Unable to find path");
+					return;
+				}
 				newPath.addEndWaypoints(endWaypoints);
 				unit.setPath(newPath, true);
 			}

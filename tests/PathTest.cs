@@ -38,6 +38,12 @@ public class PathTest {
 		Assert.Null(ship.getPath());
 		Requests.moveUnit(ship, new Vertex(3000000, -500000, 0));
 		Assert.Null(ship.getPath());
+
+		Requests.moveUnit(ship, new Vertex(550000, -850000, 0));
+		Path path = ship.getPath();
+		ship.setPosition(new Vertex(500000, -500000, 0));
+		Requests.updatePath(ship);
+		Assert.Same(path, ship.getPath());
 	}
 
 	[Fact]
