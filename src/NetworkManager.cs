@@ -58,81 +58,91 @@ public abstract class NetworkManager
 		byte[] buffer = new byte[1024];
 		bufferSize = 1024;
 		byte error;
-		NetworkEventType recData = NetworkTransport.Receive (out outHostId, out connectionId, out channelId, buffer, bufferSize, out recSize, out error);
-		switch (recData) {
-		case NetworkEventType.ConnectEvent :
-			if (connectionId == masterServerID) {
-				Debug.Log ("Connected to master server");
-				connectedToMasterServer = true;
-			}
-			else if (connectionId == serverID) {
-				Debug.Log ("Connected to server");
-				connectedToServer = true;
-				Immortal.startGame();
-			}
-			else if (!tempConnections.Contains(connectionId) && isAServer) {
-				Debug.Log ("Client is connected");
-				clientIDs.Add (connectionId);
-				//Synchronizing all units
-				foreach (DeployedUnit unit in GameController.getDeployedUnits()) {
-					Buffer buffer2 = new Buffer (PacketCode.createDeployed);
-					buffer2.writeInt (unit.getID());
-					buffer2.writeString (unit.getClass().getName());
-					toClient (connectionId, buffer2);
+		NetworkEventType recData;
+		do {
+			recData = NetworkTransport.Receive (out outHostId, out connectionId, out channelId, buffer, bufferSize, out recSize, out error);
+			switch (recData) {
+			case NetworkEventType.ConnectEvent :
+				if (connectionId == masterServerID) {
+					Debug.Log ("Connected to master server");
+					connectedToMasterServer = true;
 				}
-				foreach (StoredUnit unit in GameController.getStoredUnits()) {
-					Buffer buffer2 = new Buffer (PacketCode.createStored);
-					buffer2.writeInt (unit.getID());
-					buffer2.writeString (unit.getClass().getName());
-					toClient (connectionId, buffer2);
+				else if (connectionId == serverID) {
+					Debug.Log ("Connected to server");
+					connectedToServer = true;
+					Immortal.startGame();
+					// The server's packets are read once the game scene has started
+					return;
 				}
-				for (int i = 0; i <= GameController.getModuleDatas().Count / 10; i ++) {
-					Buffer buffer2 = new Buffer (PacketCode.createModuleData);
-					int limit = Mathf.Min (10, GameController.getModuleDatas().Count - i * 10);
-					buffer2.writeInt (limit);
-					for (int j = 0; j < limit; j ++) {
-						ModuleData moduleData = GameController.getModuleDatas()[i*10 + j];
-						buffer2.writeInt (moduleData.getID());
-						buffer2.writeInt (moduleData.getParent());
-						buffer2.writeString(moduleData.getTemplate().getUniqueName());
+				else if (!tempConnections.Contains(connectionId) && isAServer) {
+					Debug.Log ("Client is connected");
+					clientIDs.Add (connectionId);
+					//Synchronizing all units
+					foreach (DeployedUnit unit in GameController.getDeployedUnits()) {
+						Buffer buffer2 = new Buffer (PacketCode.createDeployed);
+						buffer2.writeInt (unit.getID());
+						buffer2.writeString (unit.getClass().getName());
+						toClient (connectionId, buffer2);
 					}
-					toClient (connectionId, buffer2);
+					foreach (StoredUnit unit in GameController.getStoredUnits()) {
+						Buffer buffer2 = new Buffer (PacketCode.createStored);
+						buffer2.writeInt (unit.getID());
+						buffer2.writeString (unit.getClass().getName());
+						toClient (connectionId, buffer2);
+					}
+					for (int i = 0; i <= GameController.getModuleDatas().Count / 10; i ++) {
+						Buffer buffer2 = new Buffer (PacketCode.createModuleData);
+						int limit = Mathf.Min (10, GameController.getModuleDatas().Count - i * 10);
+						buffer2.writeInt (limit);
+						for (int j = 0; j < limit; j ++) {
+							ModuleData moduleData = GameController.getModuleDatas()[i*10 + j];
+							buffer2.writeInt (moduleData.getID());
+							buffer2.writeInt (moduleData.getParent());
+							buffer2.writeString(moduleData.getTemplate().getUniqueName());
+						}
+						toClient (connectionId, buffer2);
+					}
+					//We correct the uncorrectly initialized units
+					foreach (DeployedUnit unit in GameController.getDeployedUnits()) {
+						Requests.updatePath(unit);
+					}
+					//We resend useful information about units' state
+					foreach (StoredUnit unit in GameController.getStoredUnits()) {
+						Requests.setStore (unit, unit.getStore());
+					}
+					foreach (ModuleData moduleData in GameController.getModuleDatas()) {
+						Requests.setHealth (moduleData, moduleData.getHealth());
+					}
 				}
-				//We correct the uncorrectly initialized units
-				foreach (DeployedUnit unit in GameController.getDeployedUnits()) {
-					Requests.updatePath(unit);
+				break;
+			case NetworkEventType.DataEvent :
+				Buffer received = new Buffer (buffer);
+				decode (received, connectionId);
+				break;
+			case NetworkEventType.DisconnectEvent :
+				if (connectionId == masterServerID) {
+					Debug.Log ("Disconnected from master server");
 				}
-				//We resend useful information about units' state
-				foreach (StoredUnit unit in GameController.getStoredUnits()) {
-					Requests.setStore (unit, unit.getStore());
+				else if (connectionId == serverID) {
+					Debug.Log ("Disconnected from server");
+					connectingToServer = false;
 				}
-				foreach (ModuleData moduleData in GameController.getModuleDatas()) {
-					Requests.setHealth (moduleData, moduleData.getHealth());
-				}
+				break;
 			}
-			break;
-		case NetworkEventType.DataEvent :
-			Buffer received = new Buffer (buffer);
-			decode (received);
-			break;
-		case NetworkEventType.DisconnectEvent :
-			if (connectionId == masterServerID) {
-				Debug.Log ("Disconnected from master server");
-			}
-			else if (connectionId == serverID) {
-				Debug.Log ("Disconnected from server");
-				connectingToServer = false;
-			}
-			break;
-		}
+		} while (recData != NetworkEventType.Nothing);
 	}
 
 	/**
 	 * Decodes a buffer
 	 **/
-	private static void decode (Buffer buffer) {
+	private static void decode (Buffer buffer, int connectionId) {
 		int code = buffer.readInt ();
 		byte error;
+		// The game's state is only taken from the game server, and requests only from its clients
+		if (code >= (int)PacketCode.requestMovement ? !isAServer || !clientIDs.Contains (connectionId) : code >= (int)PacketCode.removePath && (isAServer || connectionId != serverID)) {
+			Debug.LogError ("Packet refused from connection " + connectionId);
+			return;
+		}
 		switch ((PacketCode)code) {
 		case PacketCode.Message :
 			string message = buffer.readString ();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,7 +37,7 @@ public class NetworkTest {
 			Assert.Equal(row.FindChild("IP").GetComponent<Text>().text + ":" + row.FindChild("Port").GetComponent<Text>().text, line.Split(' ')[2]);
 
 			client.execute("connect 0 0");
-			Assert.True(Game.runUntil(() => GameController.getDeployedUnits() != null && GameController.getStoredUnits().Count == 52 && log.ToString().Contains("New module data health"), 3000, true));
+			Assert.True(Game.runUntil(() => GameController.getDeployedUnits() != null && GameController.getStoredUnits().Count == 52 && log.ToString().Contains("New module data health") && Regex.Matches(log.ToString(), "New module data health").Count == GameController.getModuleDatas().Count, 100, true));
 			Assert.Equal(3, GameController.getDeployedUnits().Count);
 			foreach (Unit unit in GameController.getStoredUnits().ToArray()) {
 				foreach (Tuple<Module, ModuleData> pair in unit.getModules()) Assert.NotNull(pair._2);
