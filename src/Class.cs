@@ -153,8 +153,7 @@ public class Class {
 	}
 	
 	public static JObject jsonFromFile(string jsonPath) {
-		// The file reader is never disposed here.
-		StreamReader sr = File.OpenText(jsonPath);
+		using StreamReader sr = File.OpenText(jsonPath);
 		JsonTextReader textReader = new JsonTextReader(sr);
 		return (JObject)JToken.ReadFrom(textReader);
 	}

@@ -23,7 +23,7 @@ public abstract class Module {
 	}
 
 	public static JObject jsonFromFile (string jsonPath) {
-		StreamReader reader = File.OpenText (jsonPath);
+		using StreamReader reader = File.OpenText (jsonPath);
 		return (JObject)JToken.ReadFrom (new JsonTextReader (reader));
 	}
 

@@ -22,10 +22,9 @@ public class VolumeTerrain {
 		{
 			for (int y = 0; y < Constants.GRIDE_SIZE; y++)
 			{
-				// Divides by GRIDE_SIZE, not GRIDE_SIZE - 1, so the last row and column sit one
-				// step short of maxX and maxY.
-				float pseudoX = GameController.minX + x * (GameController.maxX - GameController.minX) / Constants.GRIDE_SIZE;
-				float pseudoY = GameController.minY + y * (GameController.maxY - GameController.minY) / Constants.GRIDE_SIZE;
+				// The first row and column sit on minX and minY, the last ones on maxX and maxY.
+				float pseudoX = GameController.minX + x * (GameController.maxX - GameController.minX) / (Constants.GRIDE_SIZE - 1);
+				float pseudoY = GameController.minY + y * (GameController.maxY - GameController.minY) / (Constants.GRIDE_SIZE - 1);
 				float alt = GameController.altitudeAt(new GameVertex(pseudoX, pseudoY));
 				// Altitude is negated into z, so higher ground has a smaller z.
 				verts.Add(new Vector3(pseudoX, pseudoY, -alt));
