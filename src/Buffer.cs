@@ -71,29 +71,29 @@ public class Buffer {
 	}
 	public void writeWaypoint (Waypoint waypoint) {
 		if (waypoint is StaticWaypoint) {
-			StaticWaypoint waypoint2 = (StaticWaypoint)waypoint;
+			StaticWaypoint staticWaypoint = (StaticWaypoint)waypoint;
 			writeChar ('a');
-			writeVertex (waypoint2.getVertex ());
+			writeVertex (staticWaypoint.getVertex ());
 		}
 		else if (waypoint is UnitWaypoint) {
-			UnitWaypoint waypoint2 = (UnitWaypoint)waypoint;
+			UnitWaypoint unitWaypoint = (UnitWaypoint)waypoint;
 			writeChar ('b');
-			writeInt (waypoint2.getTarget ().getID ());
+			writeInt (unitWaypoint.getTarget ().getID ());
 		}
 		else if (waypoint is TargetWaypoint) {
-			TargetWaypoint waypoint2 = (TargetWaypoint)waypoint;
+			TargetWaypoint targetWaypoint = (TargetWaypoint)waypoint;
 			writeChar ('c');
-			writeInt (waypoint2.getUnit().getID());
-			writeInt (waypoint2.getTarget().getID());
-			writeFloat (waypoint2.getDistance ());
-			writeFloat (waypoint2.getAltitude ());
+			writeInt (targetWaypoint.getUnit().getID());
+			writeInt (targetWaypoint.getTarget().getID());
+			writeFloat (targetWaypoint.getDistance ());
+			writeFloat (targetWaypoint.getAltitude ());
 		}
 		else if (waypoint is LandingWaypoint) {
-			LandingWaypoint waypoint2 = (LandingWaypoint)waypoint;
+			LandingWaypoint landingWaypoint = (LandingWaypoint)waypoint;
 			writeChar ('d');
-			writeInt (waypoint2.getTarget ().getID ());
-			writeFloat (waypoint2.getDistance ());
-			writeFloat (waypoint2.getAltitude ());
+			writeInt (landingWaypoint.getTarget ().getID ());
+			writeFloat (landingWaypoint.getDistance ());
+			writeFloat (landingWaypoint.getAltitude ());
 		}
 		else {
 			Debug.LogError ("This type of waypoint cannot be written in buffer");

@@ -30,7 +30,7 @@ public class CIWSModuleData : ModuleData {
 			}
 			// Flight time is distance over the sum of round speed and target speed; for example,
 			// 1000 m over 900 plus 100 m/s gives 1 s.
-			GameController.addBullets(new Bullets(count, distance / (((CIWSModule)this.template).getRoundSpeed() + target.getcurrentSpeed()), ((CIWSModule)this.template).getDamagePerRound(), target, this.template.getName()));
+			GameController.addBullets(new Bullets(count, distance / (((CIWSModule)this.template).getRoundSpeed() + target.getCurrentSpeed()), ((CIWSModule)this.template).getDamagePerRound(), target, this.template.getName()));
 		}
 	}
 

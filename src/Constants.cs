@@ -4,7 +4,7 @@ public abstract class Constants {
 	public const int MODULE_GRID_HEIGHT = 10;
 
 	// Number of points on each side of the hidden volume terrain
-	public const int GRIDE_SIZE = 50;
+	public const int GRID_SIZE = 50;
 
 	// In m, how far a followed point may move before the path is found again
 	public const float MIN_DISTANCE_WAYPOINTS_UPDATE = 1000;

@@ -14,8 +14,8 @@ public abstract class Decoder
     /// </summary>
     public static string decode(DeployedUnit unit, String order)
     {
-        char[] sepatators = { ' ' };
-        String[] array = order.ToLower().Trim().Split(sepatators);
+        char[] separators = { ' ' };
+        String[] array = order.ToLower().Trim().Split(separators);
         if (array[0] == "fire")
         {
             return decodeFire(unit, array);

@@ -204,7 +204,7 @@ public class DeployedUnit : Unit
         return path;
     }
 
-    public float getcurrentSpeed()
+    public float getCurrentSpeed()
     {
         return currentSpeed;
     }
@@ -493,22 +493,22 @@ public class DeployedUnit : Unit
             Vertex nextPos = path.getNextWaypoint().getVertex();
             Vector direction = nextPos - position;
             Vector normalDirection = new Vector(Mathf.Cos(angle), Mathf.Sin(angle), 0);
-            float AngleDirection;
+            float angleDirection;
             // When the waypoint is straight above or below, the heading has no direction to follow
             // and is left as it is.
             if (direction.x() != 0 || direction.y() != 0)
             {
-                AngleDirection = direction.angle(normalDirection);
+                angleDirection = direction.angle(normalDirection);
                 float angularSpeed = modules.getAngularSpeed();
                 // Snaps to the exact bearing once it is within one tick of turning, so the heading
                 // does not swing past it and back.
-                if (Mathf.Abs(AngleDirection) < angularSpeed * delta)
+                if (Mathf.Abs(angleDirection) < angularSpeed * delta)
                 {
                     // Acos only gives 0 to pi; the sign of y picks the half of the circle. A
                     // direction of (0, -1) gives -pi/2.
                     angle = Mathf.Acos(direction.normalized().x()) * Mathf.Sign(direction.normalized().y());
                 }
-                else if (AngleDirection > 0)
+                else if (angleDirection > 0)
                 {
                     angle -= angularSpeed * delta;
                 }

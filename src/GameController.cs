@@ -951,7 +951,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	//Can be called from OutputHandler
-	public static void removedStoredUnit(StoredUnit stored) {
+	public static void removeStoredUnit(StoredUnit stored) {
 		storedUnits.Remove(stored);
 	}
 
@@ -1011,7 +1011,7 @@ public class GameController : MonoBehaviour {
 	private static void updateInfoSelectedUnitPanel() {
 		if (infoSelectedUnit == null) return;
 
-		infoSelectedUnitContent.transform.FindChild("SpeedText").GetComponent<Text>().text = "Current speed : " + infoSelectedUnit.getcurrentSpeed() + " m/s";
+		infoSelectedUnitContent.transform.FindChild("SpeedText").GetComponent<Text>().text = "Current speed : " + infoSelectedUnit.getCurrentSpeed() + " m/s";
 		infoSelectedUnitContent.transform.FindChild("AltitudeText").GetComponent<Text>().text = "Current altitude : " + infoSelectedUnit.getPosition().z() + " m";
 	}
 

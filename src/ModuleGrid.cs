@@ -15,17 +15,17 @@ public abstract class ModuleGrid {
 		float width = modulesPanels[0].GetComponent<RectTransform>().rect.width;
 		float height = modulesPanels[0].GetComponent<RectTransform>().rect.height;
 	
-		foreach (ModuleUI module_data in unitClass.getModulesUI()) {
+		foreach (ModuleUI placement in unitClass.getModulesUI()) {
 			// Clones the template child of modulesUI whose name matches the module, under the
 			// panel picked by its tab index.
-			GameObject moduleUI = (GameObject)GameObject.Instantiate(modulesUI.transform.FindChild(module_data.getName()).gameObject, modulesPanels[module_data.getTab()].transform);
+			GameObject moduleUI = (GameObject)GameObject.Instantiate(modulesUI.transform.FindChild(placement.getName()).gameObject, modulesPanels[placement.getTab()].transform);
 			RectTransform rectTransform = moduleUI.GetComponent<RectTransform>();
 			// Grid units are turned into pixels, for example x = 2 on a grid of width 10 in a 400
 			// px panel gives 80 px.
-			rectTransform.localPosition = new Vector3(module_data.getX() * width / Constants.MODULE_GRID_WIDTH, module_data.getY() * height / Constants.MODULE_GRID_HEIGHT, 0);
-			rectTransform.sizeDelta = new Vector2(module_data.getWidth() * width / Constants.MODULE_GRID_WIDTH, module_data.getHeight() * height / Constants.MODULE_GRID_HEIGHT);
+			rectTransform.localPosition = new Vector3(placement.getX() * width / Constants.MODULE_GRID_WIDTH, placement.getY() * height / Constants.MODULE_GRID_HEIGHT, 0);
+			rectTransform.sizeDelta = new Vector2(placement.getWidth() * width / Constants.MODULE_GRID_WIDTH, placement.getHeight() * height / Constants.MODULE_GRID_HEIGHT);
 			// The name is reset to the module name because updateModules dispatches by child name.
-			moduleUI.name = module_data.getName();
+			moduleUI.name = placement.getName();
 		}
 	}
 	

@@ -79,28 +79,28 @@ public abstract class NetworkManager
 					clientIDs.Add (connectionId);
 					//Synchronizing all units
 					foreach (DeployedUnit unit in GameController.getDeployedUnits()) {
-						Buffer buffer2 = new Buffer (PacketCode.createDeployed);
-						buffer2.writeInt (unit.getID());
-						buffer2.writeString (unit.getClass().getName());
-						toClient (connectionId, buffer2);
+						Buffer packet = new Buffer (PacketCode.createDeployed);
+						packet.writeInt (unit.getID());
+						packet.writeString (unit.getClass().getName());
+						toClient (connectionId, packet);
 					}
 					foreach (StoredUnit unit in GameController.getStoredUnits()) {
-						Buffer buffer2 = new Buffer (PacketCode.createStored);
-						buffer2.writeInt (unit.getID());
-						buffer2.writeString (unit.getClass().getName());
-						toClient (connectionId, buffer2);
+						Buffer packet = new Buffer (PacketCode.createStored);
+						packet.writeInt (unit.getID());
+						packet.writeString (unit.getClass().getName());
+						toClient (connectionId, packet);
 					}
 					for (int i = 0; i <= GameController.getModuleDatas().Count / 10; i ++) {
-						Buffer buffer2 = new Buffer (PacketCode.createModuleData);
+						Buffer packet = new Buffer (PacketCode.createModuleData);
 						int limit = Mathf.Min (10, GameController.getModuleDatas().Count - i * 10);
-						buffer2.writeInt (limit);
+						packet.writeInt (limit);
 						for (int j = 0; j < limit; j ++) {
 							ModuleData moduleData = GameController.getModuleDatas()[i*10 + j];
-							buffer2.writeInt (moduleData.getID());
-							buffer2.writeInt (moduleData.getParent());
-							buffer2.writeString(moduleData.getTemplate().getUniqueName());
+							packet.writeInt (moduleData.getID());
+							packet.writeInt (moduleData.getParent());
+							packet.writeString(moduleData.getTemplate().getUniqueName());
 						}
-						toClient (connectionId, buffer2);
+						toClient (connectionId, packet);
 					}
 					//We correct the uncorrectly initialized units
 					foreach (DeployedUnit unit in GameController.getDeployedUnits()) {

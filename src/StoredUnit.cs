@@ -85,7 +85,7 @@ public class StoredUnit : Unit
         DeployedUnit deployed = new DeployedUnit(this, position);
         GameController.addDeployedUnit(deployed);
         // The same id moves from the stored registry to the deployed one.
-        GameController.removedStoredUnit(this);
+        GameController.removeStoredUnit(this);
         return deployed;
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Builds a hidden GRIDE_SIZE by GRIDE_SIZE height mesh over the map bounds, used only as a
+/// Builds a hidden GRID_SIZE by GRID_SIZE height mesh over the map bounds, used only as a
 /// collider.
 /// </summary>
 public class VolumeTerrain {
@@ -18,13 +18,13 @@ public class VolumeTerrain {
 		List<Vector3> verts = new List<Vector3>();
 		List<int> tris  = new List<int>();
 		
-		for (int x = 0; x < Constants.GRIDE_SIZE; x++)
+		for (int x = 0; x < Constants.GRID_SIZE; x++)
 		{
-			for (int y = 0; y < Constants.GRIDE_SIZE; y++)
+			for (int y = 0; y < Constants.GRID_SIZE; y++)
 			{
 				// The first row and column sit on minX and minY, the last ones on maxX and maxY.
-				float pseudoX = GameController.minX + x * (GameController.maxX - GameController.minX) / (Constants.GRIDE_SIZE - 1);
-				float pseudoY = GameController.minY + y * (GameController.maxY - GameController.minY) / (Constants.GRIDE_SIZE - 1);
+				float pseudoX = GameController.minX + x * (GameController.maxX - GameController.minX) / (Constants.GRID_SIZE - 1);
+				float pseudoY = GameController.minY + y * (GameController.maxY - GameController.minY) / (Constants.GRID_SIZE - 1);
 				float alt = GameController.altitudeAt(new GameVertex(pseudoX, pseudoY));
 				// Altitude is negated into z, so higher ground has a smaller z.
 				verts.Add(new Vector3(pseudoX, pseudoY, -alt));
@@ -32,19 +32,19 @@ public class VolumeTerrain {
 		}
 		
 		// We then create the triangles
-		for (int x = 0; x < Constants.GRIDE_SIZE - 1; x++)
+		for (int x = 0; x < Constants.GRID_SIZE - 1; x++)
 		{
-			for (int y = 0; y < Constants.GRIDE_SIZE - 1; y++)
+			for (int y = 0; y < Constants.GRID_SIZE - 1; y++)
 			{
-				// Vertex index is x * GRIDE_SIZE + y, matching the order of the fill loops; each
+				// Vertex index is x * GRID_SIZE + y, matching the order of the fill loops; each
 				// cell becomes two triangles with the same winding.
-				tris.Add(x * Constants.GRIDE_SIZE + y);
-				tris.Add(x * Constants.GRIDE_SIZE + y + 1);
-				tris.Add((x + 1) * Constants.GRIDE_SIZE + y);
+				tris.Add(x * Constants.GRID_SIZE + y);
+				tris.Add(x * Constants.GRID_SIZE + y + 1);
+				tris.Add((x + 1) * Constants.GRID_SIZE + y);
 				
-				tris.Add((x + 1) * Constants.GRIDE_SIZE + y + 1);
-				tris.Add((x + 1) * Constants.GRIDE_SIZE + y);
-				tris.Add(x * Constants.GRIDE_SIZE + y + 1);
+				tris.Add((x + 1) * Constants.GRID_SIZE + y + 1);
+				tris.Add((x + 1) * Constants.GRID_SIZE + y);
+				tris.Add(x * Constants.GRID_SIZE + y + 1);
 			}
 		}
 		

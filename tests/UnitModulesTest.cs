@@ -71,7 +71,7 @@ public class UnitModulesTest {
 			CultureInfo.CurrentCulture = culture;
 		}
 		Assert.Equal("New speed set !", Decoder.decode(ship, "set speed 20"));
-		Assert.True(Game.runUntil(() => ship.getcurrentSpeed() == 20, 3000));
+		Assert.True(Game.runUntil(() => ship.getCurrentSpeed() == 20, 3000));
 		Assert.Equal("The new altitude is invalid", Decoder.decode(ship, "set altitude 100"));
 		Assert.Equal("The new altitude is invalid", Decoder.decode(ship, "set altitude high"));
 		Assert.Equal("New altitude set !", Decoder.decode(ship, "set altitude 0"));

@@ -260,7 +260,7 @@ public class Player {
 				if (toggle.getSelectedUnit() == unit) selected = true;
 			}
 			Vertex position = unit.getPosition();
-			screen.AppendLine("unit " + unit.getID() + " " + unit.getClass().getName() + " at (" + (int)position.x() + ", " + (int)position.y() + ", " + (int)position.z() + ") speed " + (int)unit.getcurrentSpeed() + " sprite " + (shown ? "shown" : "hidden") + (selected ? " selected" : ""));
+			screen.AppendLine("unit " + unit.getID() + " " + unit.getClass().getName() + " at (" + (int)position.x() + ", " + (int)position.y() + ", " + (int)position.z() + ") speed " + (int)unit.getCurrentSpeed() + " sprite " + (shown ? "shown" : "hidden") + (selected ? " selected" : ""));
 		}
 		if (gameController.nonStaticUnitInfoPanel.activeSelf) {
 			foreach (Toggle toggle in gameController.nonStaticSelectedUnitsContent.GetComponentsInChildren<Toggle>()) {
