@@ -35,7 +35,7 @@ public class CommandModule : Module {
 	/// Returns the stored list itself, so changes made by callers affect every unit that uses this
 	/// template.
 	/// </summary>
-	public System.Collections.Generic.List<Tuple<float, float>> getLandingPattern () {
+	public List<Tuple<float, float>> getLandingPattern () {
 		return landingPattern;
 	}
 

@@ -142,13 +142,11 @@ public class DeployedUnit : Unit
 
         setSelected(false);
 
-#pragma warning disable 612
         toBeFired = new List<Tuple<Class, DeployedUnit>>();
         toBeLaunched = new List<Tuple<Class, Loadout>>();
         beingPrepared = new List<Tuple<StoredUnit, LoadoutData>>();
         readyForLaunch = new List<StoredUnit>();
         alreadyTargeted = new Set<DeployedUnit>();
-#pragma warning restore 612
 
         // Brings a new unit up to the zoom already applied to existing units.
         gameObject.transform.localScale *= currentScale;
@@ -374,9 +372,8 @@ public class DeployedUnit : Unit
         mapInfo.SetActive(unitSpriteRenderer.enabled && (selected || isMouseOver));
 
         Relation r = getOwner().getRelation(GameController.getPlayerCountry());
-        Vertex pos = position;
         gameObject.transform.position = Converter.metersToGameCoo(position).getVector(-10f);
-        unitSpriteRenderer.transform.position = Converter.metersToGameCoo(pos).getVector(-10f);
+        unitSpriteRenderer.transform.position = Converter.metersToGameCoo(position).getVector(-10f);
         unitSpriteRenderer.sprite = unitClass.getSprite(visibility[GameController.getPlayerCountry()], r, false, false);
     }
 

@@ -13,12 +13,10 @@ public class DetectionModule : Module {
 
 	public DetectionModule(JObject json) : base(json) {
 		detectable = new Set<ClassType>();
-		int temp;
 		foreach (JToken token in json["canDetect"]) {
-			temp = (int)token;
 			// The JSON uses 1-based class numbers; subtracting 1 maps them to the 0-based
 			// ClassType enum.
-			detectable.add((ClassType)(temp-1));
+			detectable.add((ClassType)((int)token - 1));
 		}
 		range = (float)json["range"];
 		power = (float)json["power"];

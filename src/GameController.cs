@@ -129,7 +129,7 @@ public class GameController : MonoBehaviour {
 		initTerrains();
 		List<MapPolygon> map = parseMap();
 		genMap(map);
-		VolumeTerrain v = new VolumeTerrain();
+		new VolumeTerrain();
 
 		loadModules();
 		loadClasses();
@@ -498,7 +498,7 @@ public class GameController : MonoBehaviour {
 				GameVertex pos = Converter.metersToGameCoo(new Vertex(x, y, 0));
 				// Points outside the map bounds are skipped and do not count toward the cap.
 				if (isOutsideMap(pos)) continue;
-				GameObject go = Instantiate(gridObject, transform) as GameObject;
+				GameObject go = Instantiate(gridObject, transform);
 
 				// z = -1 draws the grid in front of the terrain.
 				go.transform.position = pos.getVector(-1);
@@ -996,7 +996,7 @@ public class GameController : MonoBehaviour {
 		}
 
 		for (int i = 0; i < selectedUnits.Count; i++) {
-			GameObject go = Instantiate(selectedUnitToggle, selectedUnitsContent.transform) as GameObject;
+			GameObject go = Instantiate(selectedUnitToggle, selectedUnitsContent.transform);
 
 			go.transform.FindChild("UnitName").gameObject.GetComponent<Text>().text = selectedUnits[i].getClass().getName();
 			go.transform.FindChild("Background").gameObject.GetComponent<Image>().sprite = selectedUnits[i].getClass().getSprite(Visibility.Visible, selectedUnits[i].getOwner().getRelation(getPlayerCountry()), false, false);
@@ -1032,7 +1032,7 @@ public class GameController : MonoBehaviour {
 		}
 
 		foreach (Tuple<Module,ModuleData> pair in infoSelectedUnit.getModules()) {
-			GameObject go = Instantiate(modulePanel, modulesContent.transform) as GameObject;
+			GameObject go = Instantiate(modulePanel, modulesContent.transform);
 			go.GetComponent<ModuleBehavior>().setModule(pair);
 		}
 		ModuleGrid.constructModules(infoSelectedUnit.getClass());

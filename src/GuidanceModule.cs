@@ -16,10 +16,8 @@ public class GuidanceModule : Module {
 		// 1-based file value mapped to the 0-based MissileTechnique.
 		technique = (MissileTechnique)((int)json["missileTechnique"] - 1);
 		listCanHit = new List<ClassType>();
-		int temp;
 		foreach (JToken token in json["canHit"]) {
-			temp = (int)token;
-			listCanHit.Add((ClassType)(temp - 1));
+			listCanHit.Add((ClassType)((int)token - 1));
 		}
 		failProbability = (float)json["failProbability"];
 	}

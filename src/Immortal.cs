@@ -41,7 +41,7 @@ public class Immortal : MonoBehaviour {
 		serverList.Add(new Tuple<string, int>(ip, port));
 		// Clones the scene's ServerInfo row into the list panel, so both objects must exist in the
 		// loaded scene.
-		GameObject serverInfo = (GameObject) Instantiate(GameObject.Find("ServerInfo"), GameObject.Find("Canvas").transform.FindChild("Panel/List"));
+		GameObject serverInfo = Instantiate(GameObject.Find("ServerInfo"), GameObject.Find("Canvas").transform.FindChild("Panel/List"));
 		serverInfo.transform.FindChild("IP").GetComponent<Text>().text = ip;
 		serverInfo.transform.FindChild("Port").GetComponent<Text>().text = "" + port;
 		// The row keeps the same tuple stored in serverList, the one just appended.

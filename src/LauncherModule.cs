@@ -15,10 +15,8 @@ public class LauncherModule : Module {
 	public LauncherModule(JObject json) : base(json) {
 		temporaryCanLaunch = new List<string>();
 		launchable = new List<Class>();
-		string temp;
 		foreach (JToken token in json["canLaunch"]) {
-			temp = (string)token;
-			temporaryCanLaunch.Add(temp);
+			temporaryCanLaunch.Add((string)token);
 		}
 		launchWaitingTime = (float)json["launchWaitingTime"];
 		sprite = Resources.Load("Sprites/Modules/Launchers/" + getUniqueName(), typeof(Sprite)) as Sprite;

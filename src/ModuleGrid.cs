@@ -18,7 +18,7 @@ public abstract class ModuleGrid {
 		foreach (ModuleUI placement in unitClass.getModulesUI()) {
 			// Clones the template child of modulesUI whose name matches the module, under the
 			// panel picked by its tab index.
-			GameObject moduleUI = (GameObject)GameObject.Instantiate(modulesUI.transform.FindChild(placement.getName()).gameObject, modulesPanels[placement.getTab()].transform);
+			GameObject moduleUI = GameObject.Instantiate(modulesUI.transform.FindChild(placement.getName()).gameObject, modulesPanels[placement.getTab()].transform);
 			RectTransform rectTransform = moduleUI.GetComponent<RectTransform>();
 			// Grid units are turned into pixels, for example x = 2 on a grid of width 10 in a 400
 			// px panel gives 80 px.

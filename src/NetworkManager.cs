@@ -252,12 +252,12 @@ public abstract class NetworkManager
 			GameController.fromID (unitID).setTargetSpeed(speed);
 			break;
 		case PacketCode.setStore :
-			int unitID2 = buffer.readInt ();
+			storedUnitID = buffer.readInt ();
 			moduleDataID = buffer.readInt ();
 			Debug.Log ("Stored module changed");
-			Assert.IsNotNull (GameController.storedFromID (unitID2));
+			Assert.IsNotNull (GameController.storedFromID (storedUnitID));
 			Assert.IsNotNull (GameController.moduleDataFromID (moduleDataID));
-			GameController.storedFromID (unitID2).changeStore (GameController.moduleDataFromID (moduleDataID));
+			GameController.storedFromID (storedUnitID).changeStore (GameController.moduleDataFromID (moduleDataID));
 			break;
 		case PacketCode.storeUnit :
 			unitID = buffer.readInt ();
@@ -276,7 +276,7 @@ public abstract class NetworkManager
 			unitID = buffer.readInt ();
 			uniqueName = buffer.readString ();
 			Debug.Log ("Stored unit created");
-			StoredUnit unit = new StoredUnit (unitID, uniqueName);
+			new StoredUnit (unitID, uniqueName);
 			break;
 		case PacketCode.createModuleData :
 			int number = buffer.readInt ();

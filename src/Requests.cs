@@ -295,7 +295,7 @@ public abstract class Requests {
 			// The deployed unit is removed from play first, then rebuilt as a stored unit; clients
 			// repeat this from the unit ID alone.
 			GameController.destroyUnit(unit);
-			StoredUnit stored = new StoredUnit(unit);
+			new StoredUnit(unit);
 			Buffer buffer = new Buffer(PacketCode.storeUnit);
 			buffer.writeInt(unit.getID());
 			NetworkManager.toClients(buffer);

@@ -10,10 +10,10 @@ public class VolumeTerrain {
 	
 	public VolumeTerrain() {
 		GameObject gameVolumeObject = new GameObject();
-		MeshRenderer volumeRenderer = gameVolumeObject.AddComponent(typeof(MeshRenderer)) as MeshRenderer;
+		MeshRenderer volumeRenderer = gameVolumeObject.AddComponent<MeshRenderer>();
 		volumeRenderer.material = GameController.defaultMaterial;
 		volumeRenderer.enabled = false;
-		filter = gameVolumeObject.AddComponent(typeof(MeshFilter)) as MeshFilter;
+		filter = gameVolumeObject.AddComponent<MeshFilter>();
 		
 		List<Vector3> verts = new List<Vector3>();
 		List<int> tris  = new List<int>();
